@@ -2,5 +2,5 @@ using UnityEngine;
 
 public class AudioPlayOneShot : MonoBehaviour
 {
-    public void Start()  {}
+    public void Start()  { GetComponent<AudioSource>().PlayOneShot(GetComponent<AudioSource>().clip); }
 }

@@ -650,16 +650,24 @@ public class GameManager : MonoBehaviour
         RatePanel.SetActive(false);
     }
 
+    /// <summary>
+    /// Opens the game's store page and records that the player rated it.
+    /// </summary>
     public void GiveStar()
     {
+        PlayerPrefs.SetInt("KnockDownRateUs", 1);
+        Application.OpenURL("market://details?id=" + PackageName);
     }
 
     public void Suggestions()
     {
+        string subject = MyEscapeURL("Knock Down Bottles Suggestions");
+        string body = MyEscapeURL("Please write your suggestions here");
+        Application.OpenURL("mailto:" + email + "?subject=" + subject + "&body=" + body);
     }
 
     string MyEscapeURL(string url)
     {
-        return null;
+        return WWW.EscapeURL(url).Replace("+", "%20");
     }
 }
