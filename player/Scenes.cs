@@ -192,7 +192,7 @@ public static class Scenes
     }
 
     // ---- scene 2: the game ----
-    static readonly int[] BottlesPerLevel = { 3, 3, 4, 4, 5, 4, 5, 4, 6, 5, 6, 6, 7, 7, 8, 7, 8, 8, 6, 7, 6, 7, 7, 8 };
+    public static readonly int[] BottlesPerLevel = { 3, 3, 4, 4, 5, 4, 5, 4, 6, 5, 6, 6, 7, 7, 8, 7, 8, 8, 6, 7, 6, 7, 7, 8 };
     static readonly string[] BottleColours = { "Green", "Blue", "Pink" };
 
     static void Game()
@@ -363,16 +363,19 @@ public static class Scenes
 
     static Transform levelsRoot;
 
-    /// <summary>Bottles in a row on the ground from x 1, one unit apart, and a crate behind them.</summary>
+    /// <summary>Bottles in a row on a shelf from x 1, one unit apart, and a crate on the first.</summary>
     static GameObject Level(int n, Dictionary<string, GameObject> fragments)
     {
         if (n == 1) levelsRoot = Obj("Levels").transform;
         var level = Obj("Level" + n, levelsRoot, 0, 0, false);
         int count = BottlesPerLevel[n - 1];
+        var shelf = Obj("Shelf", level.transform, 1f + count / 2f, -3.8f);
+        Sprite(shelf, "shelf");
+        shelf.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-count / 2f - 0.5f, -0.2f), new Vector2(count / 2f + 1f, 0.2f) };
         for (int j = 0; j < count; j++)
         {
             var colour = BottleColours[(n + j) % 3];
-            var bottle = Obj(colour, level.transform, 1f + j, -3.5f);
+            var bottle = Obj(colour, level.transform, 1f + j, -3.1f);
             bottle.tag = "Pig";
             Sprite(bottle, colour.ToLower() + "_bottle");
             bottle.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-0.2f, -0.5f), new Vector2(0.2f, 0.5f) };
@@ -383,7 +386,7 @@ public static class Scenes
             Sprite(particle, "particle");
             particle.AddComponent<ParticleDestroyer>();
         }
-        var crate = Obj("Crate", level.transform, 1.5f + count, -3.5f);
+        var crate = Obj("Crate", level.transform, 1f, -2.1f);
         Sprite(crate, "crate");
         crate.AddComponent<PolygonCollider2D>();
         crate.AddComponent<Rigidbody2D>().isKinematic = true;

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    /// <summary>One fetch on a background task.</summary>
+    /// <summary>One fetch: from the web on a background task, from the disk at once.</summary>
     internal class Fetch
     {
         static HttpClient client;
@@ -40,8 +40,14 @@ namespace UnityEngine
 
         public Fetch(string url)
         {
-            bool web = url.StartsWith("http://") || url.StartsWith("https://");
-            if (web && Application.internetReachability == NetworkReachability.NotReachable)
+            if (!url.StartsWith("http://") && !url.StartsWith("https://"))
+            {
+                try { bytes = File.ReadAllBytes(url.StartsWith("file://") ? new Uri(url).LocalPath : url); }
+                catch (Exception e) { error = e.Message; }
+                done = true;
+                return;
+            }
+            if (Application.internetReachability == NetworkReachability.NotReachable)
             {
                 error = "Cannot resolve destination host";
                 done = true;
@@ -51,14 +57,10 @@ namespace UnityEngine
             {
                 try
                 {
-                    if (!web) bytes = File.ReadAllBytes(url.StartsWith("file://") ? new Uri(url).LocalPath : url);
-                    else
-                    {
-                        using var response = await Client().GetAsync(url);
-                        status = (long)response.StatusCode;
-                        bytes = await response.Content.ReadAsByteArrayAsync();
-                        if (!response.IsSuccessStatusCode) error = status + " " + response.ReasonPhrase;
-                    }
+                    using var response = await Client().GetAsync(url);
+                    status = (long)response.StatusCode;
+                    bytes = await response.Content.ReadAsByteArrayAsync();
+                    if (!response.IsSuccessStatusCode) error = status + " " + response.ReasonPhrase;
                 }
                 catch (Exception e) { error = e.Message; }
                 done = true;

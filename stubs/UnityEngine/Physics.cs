@@ -105,9 +105,9 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             if (dt <= 0) return;
-            var colliders = Engine.Objects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
-            var bodies = colliders.Select(c => c.gameObject.GetComponent<Rigidbody2D>()).Where(b => b != null && b.bodyType == RigidbodyType2D.Dynamic).Distinct().ToList();
+            var active = Engine.Objects().Where(g => g.activeInHierarchy).ToList();
+            var colliders = active.SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+            var bodies = active.Select(g => g.GetComponent<Rigidbody2D>()).Where(b => b != null && b.bodyType == RigidbodyType2D.Dynamic).ToList();
             foreach (var b in bodies)
             {
                 b.velocity += gravity * (b.gravityScale * dt);
