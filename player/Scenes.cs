@@ -14,8 +14,8 @@ public static class Scenes
     /// <summary>The store packages of the eight games the quit panel lists when offline.</summary>
     public static readonly string[] BundledGames =
     {
-        "com.jaltedex.cookinggame", "com.jaltedex.bottleshoot", "com.jaltedex.cartoonpuzzle", "com.jaltedex.citybus",
-        "com.jaltedex.fruitcut", "com.jaltedex.jellyjump", "com.jaltedex.ninjarun", "com.jaltedex.zoobubbles",
+        "com.example.cookingday", "com.example.bottleshoot", "com.example.cartoonpuzzle", "com.example.citybus",
+        "com.example.fruitcut", "com.example.jellyjump", "com.example.ninjarun", "com.example.zoobubbles",
     };
 
     public static void Register()

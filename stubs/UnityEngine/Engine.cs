@@ -277,6 +277,7 @@ namespace UnityEngine
                 foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
                     CopyFields((Component)pair.Key, (Component)pair.Value, map);
                 copy.name = source.name + "(Clone)";
+                copy.transform.position = source.transform.position;
                 Activate(copy);
                 return original is GameObject ? copy : map[original];
             }
