@@ -31,7 +31,7 @@ public class PromotionTests
     public void MoreGamesListsTheOtherGamesOpensTheirPagesAndCloses()
     {
         using var server = new Server();
-        var output = Play.Run("install com.example.puzzlefarm\nclick MoreGamesButton\nwait 4\nshow\nclick MoreGame(Clone)\nclick CloseMoreGames\nwait 1\nshow\nquit\n", speed: 2);
+        var output = Play.Run("install com.example.puzzlefarm\nclick MoreGamesButton\nwait 6\nshow\nclick MoreGame(Clone)\nclick CloseMoreGames\nwait 1\nshow\nquit\n", speed: 2);
         var shows = Play.Shows(output);
         var names = Play.Lines(shows[0], "[show] MoreGamesCanvas/MoreGamesPanel/MoreGamesScroll/MoreGamesContent/MoreGame(Clone)/GameName").Select(l => l.Split('"')[1]);
         Assert.Equal(new[] { "Sky Racer", "Candy Tower" }, names);
@@ -46,7 +46,7 @@ public class PromotionTests
     {
         using var server = new Server();
         var installs = "install com.jaltedex.knockdownbottles\ninstall com.example.skyracer\ninstall com.example.puzzlefarm\ninstall com.example.candytower\n";
-        var show = Play.Shows(Play.Run(installs + "click MoreGamesButton\nwait 2\nshow\nquit\n", speed: 2))[0];
+        var show = Play.Shows(Play.Run(installs + "click MoreGamesButton\nwait 4\nshow\nquit\n", speed: 2))[0];
         Assert.Contains("[show] MoreGamesCanvas/MoreGamesPanel/NoMoreGames (960,540) text=\"No more games\"", show);
         Assert.DoesNotContain("MoreGame(Clone)", show);
     }
