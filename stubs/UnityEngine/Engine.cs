@@ -47,7 +47,8 @@ namespace UnityEngine
             lock (Gate)
             {
                 foreach (var go in Objects()) DestroyNow(go);
-                coroutines.Clear(); invokes.Clear(); posted.Clear(); doomed.Clear();
+                lock (coroutines) coroutines.Clear();
+                invokes.Clear(); posted.Clear(); doomed.Clear();
                 Time.Reset(); unscaledTime = 0; Input.Reset(); GUI.Reset(); Physics2D.Reset();
                 Application.Reset(Path.GetFullPath(dataDir));
                 Debug.logger.logEnabled = true;
@@ -368,15 +369,13 @@ namespace UnityEngine
             lock (Gate) posted.Add((unscaledTime + delay, action));
         }
 
-        // ---- coroutines and invokes; callable from the game's worker threads ----
+        // ---- coroutines and invokes; callable from the game's worker threads, which run a new
+        // coroutine's first part themselves ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var c = new Coroutine { owner = owner, routine = routine };
-            lock (Gate)
-            {
-                Advance(c);
-                if (!c.done) coroutines.Add(c);
-            }
+            Advance(c);
+            if (!c.done) lock (coroutines) coroutines.Add(c);
             return c;
         }
 
@@ -405,17 +404,19 @@ namespace UnityEngine
 
         static void RunCoroutines()
         {
-            foreach (var c in coroutines.ToList())
+            List<Coroutine> running;
+            lock (coroutines) running = coroutines.ToList();
+            foreach (var c in running)
             {
                 if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) c.done = true;
                 if (!c.done && c.frame != Time.frameCount && Ready(c)) Advance(c);
-                if (c.done) coroutines.Remove(c);
             }
+            lock (coroutines) coroutines.RemoveAll(c => c.done);
         }
 
         internal static void StopCoroutine(MonoBehaviour owner, Func<Coroutine, bool> which)
         {
-            lock (Gate) foreach (var c in coroutines.Where(c => c.owner == owner && which(c))) c.done = true;
+            lock (coroutines) foreach (var c in coroutines.Where(c => c.owner == owner && which(c))) c.done = true;
         }
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)

@@ -33,7 +33,18 @@ namespace UnityEngine
                 return client;
             }
         }
-        public volatile bool done;
+        volatile bool done_;
+        /// <summary>Polled in busy loops by the game's threads, so a poll that finds it running
+        /// gives up the processor for a moment.</summary>
+        public bool done
+        {
+            get
+            {
+                if (!done_) System.Threading.Thread.Sleep(1);
+                return done_;
+            }
+            set => done_ = value;
+        }
         public byte[] bytes = new byte[0];
         public string error;
         public long status;

@@ -14,6 +14,8 @@ ROOT = os.path.join(os.path.dirname(os.path.abspath(__file__)), "files")
 
 
 class Handler(http.server.BaseHTTPRequestHandler):
+    protocol_version = "HTTP/1.1"
+
     def do_GET(self):
         path = urllib.parse.urlsplit(self.path).path
         file = os.path.normpath(os.path.join(ROOT, urllib.parse.unquote(path).lstrip("/")))
