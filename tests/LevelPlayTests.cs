@@ -216,6 +216,12 @@ public class LevelPlayTests
         var flying = shows[1].Split('\n');
         float X(string name) => float.Parse(flying.Single(l => l.StartsWith("[show] " + name + " ")).Split('(', ',')[1]);
         Assert.True(X("Ground") < X("Clouds") && X("Clouds") < X("Mountains") && X("Mountains") < 960);
+        // ParticleDestroyer removes a shown particle five seconds later, its bottle staying.
+        var particle = GameObject.Find("Blue").transform.GetChild(0).gameObject;
+        particle.SetActive(true);
+        Engine.Run(5.2f);
+        Assert.True(particle == null);
+        Assert.False(GameObject.Find("Blue") == null);
         // LoadingRotate in scene 0 turns half a turn a second.
         Play.Run("quit\n");
         Engine.Run(1);
