@@ -35,7 +35,8 @@ public class LaunchAdAndSocialTests
     [Fact]
     public void PausingWhileRequestingRequestsAgainOnResume()
     {
-        var output = Play.Run("pause\nshow\nresume\nwait 1.5\nquit\n");
+        // The request's timeout thread must have ended before the pause, which aborts it if alive.
+        var output = Play.Run("wait 0.2\npause\nshow\nresume\nwait 1.5\nquit\n", speed: 1);
         Assert.DoesNotContain("LoadingCanvas", Play.Shows(output)[0]);
         Assert.Equal(2, Play.Lines(output, "[ads] request").Length);
         Assert.Single(Play.Lines(output, "[ads] loaded"));
@@ -45,7 +46,7 @@ public class LaunchAdAndSocialTests
     [Fact]
     public void TheNoAdsPreferenceSkipsTheAd()
     {
-        var data = Directory.CreateTempSubdirectory("knockdown").FullName;
+        var data = Play.NewDataFolder();
         File.WriteAllText(Path.Combine(data, "playerprefs.txt"), "NoAds=1\n");
         var output = Play.Run("show\nwait 1.5\nquit\n", data: data);
         Assert.DoesNotContain("[ads]", output);

@@ -86,7 +86,7 @@ public class LevelPlayTests
     [Fact]
     public void ClearingTheLastBottleWinsAndLoadsTheNextLevel()
     {
-        var data = System.IO.Directory.CreateTempSubdirectory("knockdown").FullName;
+        var data = Play.NewDataFolder();
         var output = Play.Run("level 3\nwait 0.5\n" + string.Concat(Enumerable.Repeat(Hit + "wait 7\n", 4)) + "wait 2\nshow\nquit\n", data: data);
         Assert.Contains("[analytics] LEVEL_COMPLETE: LEVEL_NUMBER=3", output);
         Assert.Contains("[show] Levels/Level4 ", Play.Shows(output).Last());

@@ -12,9 +12,12 @@ public static class Play
     /// <summary>Everything the engine printed since the last Run began, calls after it included.</summary>
     public static StringWriter Output { get; private set; }
 
+    /// <summary>The test runner holds pool threads while a script plays; downloads need more.</summary>
+    static Play() => System.Threading.ThreadPool.SetMinThreads(16, 16);
+
     public static string Run(string script, float speed = 30, string data = null)
     {
-        data ??= Directory.CreateTempSubdirectory("knockdown").FullName;
+        data ??= NewDataFolder();
         GameStartup.veryFirstCallInApp = true;
         IconPromoAd.OnGameStart = true;
         var output = Output = new StringWriter();
@@ -24,6 +27,20 @@ public static class Play
 
     public static string[] Lines(string output, string prefix) =>
         output.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(prefix)).ToArray();
+
+    static readonly string root = Path.Combine(Path.GetTempPath(), "knockdown-tests");
+
+    /// <summary>A fresh data folder; the folders of an earlier test run are removed first.</summary>
+    public static string NewDataFolder()
+    {
+        lock (root)
+        {
+            if (!cleaned && Directory.Exists(root)) Directory.Delete(root, true);
+            cleaned = true;
+            return Directory.CreateDirectory(Path.Combine(root, Guid.NewGuid().ToString("N"))).FullName;
+        }
+    }
+    static bool cleaned;
 
     /// <summary>What each `show` printed, in order.</summary>
     public static string[] Shows(string output) =>

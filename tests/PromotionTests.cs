@@ -11,13 +11,11 @@ public class PromotionTests
     const string Resume = "key Escape\nclick PlayButton\nwait 1.2\nkey Escape\nclick PlayButton\nwait 1.2\nkey Escape\nclick PlayButton\nwait 1.2\n"
         + "key Escape\nclick PlayButton\nwait 1.2\nkey Escape\nclick PlayButton\nwait 1.2\nkey Escape\nclick PlayButton\nwait 1.2\n";
 
-    static string Data() => Directory.CreateTempSubdirectory("knockdown").FullName;
-
     [Fact]
     public void IconPromoShowsAGameOpensItsPageAndKeepsItsIcon()
     {
         using var server = new Server();
-        var data = Data();
+        var data = Play.NewDataFolder();
         var output = Play.Run("wait 1.5\nshow\nclick IconPromoButton\nquit\n", speed: 1, data: data);
         var name = Play.Shows(output)[0].Split('\n').Single(l => l.Contains("IconPromoText")).Split('"')[1];
         var package = new[] { ("Sky Racer", "com.example.skyracer", "#E53935FF"), ("Puzzle Farm", "com.example.puzzlefarm", "#43A047FF"), ("Bubble Pop", "com.example.bubblepop", "#1E88E5FF") }
@@ -67,7 +65,7 @@ public class PromotionTests
     [Fact]
     public void GameOverPromoShowsTheNextGameNotInstalledAndIsKept()
     {
-        var data = Data();
+        var data = Play.NewDataFolder();
         using (new Server())
         {
             var output = Play.Run("install com.example.skyracer\n" + Lose + "show\nclick PromoAdButton\nquit\n", speed: 20, data: data);

@@ -1,5 +1,6 @@
 // Stand-in for the game engine's camera, rendering and sound (UnityEngine). Renderers and sound
 // hold state only; Play and PlayOneShot print the clip; textures decode with SkiaSharp.
+using System;
 using System.Linq;
 using SkiaSharp;
 
@@ -48,7 +49,10 @@ namespace UnityEngine
 
         public bool LoadImage(byte[] data)
         {
-            using var bitmap = data == null ? null : SKBitmap.Decode(data);
+            SKBitmap decoded = null;
+            try { decoded = data == null || data.Length == 0 ? null : SKBitmap.Decode(data); }
+            catch (ArgumentException) { }
+            using var bitmap = decoded;
             if (bitmap == null) return false;
             width = bitmap.Width;
             height = bitmap.Height;
