@@ -74,7 +74,7 @@ namespace UnityEngine
                 Time.Advance();
                 unscaledTime += 1f / 60;
                 for (var due = Unstarted(); due.Count > 0; due = Unstarted())
-                    foreach (var b in due.Where(b => !b.started))
+                    foreach (var b in due)
                     {
                         b.started = true;
                         Send(b, "Start");
@@ -118,7 +118,7 @@ namespace UnityEngine
             Input.SetKey(key, true); Frame();
             Input.SetKey(key, false); Frame();
         }
-        public static void Gui(float x, float y) { GUI.Tap(new Vector2(x, y)); Frame(); Frame(); }
+        public static void Gui(float x, float y) { GUI.Tap(new Vector2(x, y)); Frame(); }
         public static void Pause(bool paused)
         {
             lock (Gate) foreach (var b in Behaviours().Where(b => b.Running)) Send(b, "OnApplicationPause", paused);
@@ -241,7 +241,8 @@ namespace UnityEngine
             try { if (Scenes.TryGetValue(n, out var build)) build(); else Print("error", "no scene " + n); }
             catch (Exception e) { Report(e); }
             finally { building = false; }
-            foreach (var go in Objects().Where(g => g.activeInHierarchy)) foreach (var c in go.components.ToList()) Wake(c);
+            foreach (var go in Objects().Where(g => g.activeInHierarchy))
+                foreach (var c in go.components.OfType<Behaviour>().Where(b => !b.awoken).ToList()) Wake(c);
         }
 
         /// <summary>Awake (once) and OnEnable for a component whose object has become active.</summary>

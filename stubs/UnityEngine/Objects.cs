@@ -98,10 +98,7 @@ namespace UnityEngine
         GameObject go;
         public GameObject gameObject { get => go; internal set => go = value; }
         public Transform transform => go?.transform;
-        public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -157,7 +154,6 @@ namespace UnityEngine
 
         public Transform parent { get => parent_; set => SetParent(value); }
         public Transform root => parent_ is null ? this : parent_.root;
-        public int childCount => children.Count(c => !c.gameObject.destroyed);
         public Transform GetChild(int index) => children.Where(c => !c.gameObject.destroyed).ElementAt(index);
 
         public void SetParent(Transform p) => SetParent(p, true);

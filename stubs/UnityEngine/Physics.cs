@@ -17,11 +17,9 @@ namespace UnityEngine
             set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
         }
         public Vector2 velocity { get; set; }
-        public float mass { get; set; } = 1;
-        public float gravityScale { get; set; } = 1;
 
-        /// <summary>A force applied over one physics step of 0.02 s.</summary>
-        public void AddForce(Vector2 force) => velocity += force * (0.02f / mass);
+        /// <summary>A force on a body of mass 1, applied over one physics step of 0.02 s.</summary>
+        public void AddForce(Vector2 force) => velocity += force * 0.02f;
     }
 
     public class Collider2D : Behaviour { }
@@ -44,7 +42,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
+        static readonly Vector2 gravity = new Vector2(0, -9.81f);
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         internal static void Reset() => touching.Clear();
@@ -110,7 +108,7 @@ namespace UnityEngine
             var bodies = active.Select(g => g.GetComponent<Rigidbody2D>()).Where(b => b != null && b.bodyType == RigidbodyType2D.Dynamic).ToList();
             foreach (var b in bodies)
             {
-                b.velocity += gravity * (b.gravityScale * dt);
+                b.velocity += gravity * dt;
                 b.transform.position += (Vector3)(b.velocity * dt);
             }
             var now = new HashSet<(Collider2D, Collider2D)>();

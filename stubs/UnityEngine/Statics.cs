@@ -140,7 +140,6 @@ namespace UnityEngine
     {
         static readonly System.Random random = new System.Random();
         public static int Range(int min, int max) { lock (random) return max <= min ? min : random.Next(min, max); }
-        public static float Range(float min, float max) { lock (random) return min + (float)random.NextDouble() * (max - min); }
     }
 }
 
