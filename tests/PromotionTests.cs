@@ -12,17 +12,21 @@ public class PromotionTests
         + "key Escape\nclick PlayButton\nwait 1.2\nkey Escape\nclick PlayButton\nwait 1.2\nkey Escape\nclick PlayButton\nwait 1.2\n";
 
     [Fact]
-    public void IconPromoShowsAGameOpensItsPageAndKeepsItsIcon()
+    public void IconPromoShowsAGameNotInstalledOpensItsPageAndKeepsItsIcon()
     {
         using var server = new Server();
         var data = Play.NewDataFolder();
-        var output = Play.Run("wait 1.5\nshow\nclick IconPromoButton\nquit\n", speed: 1, data: data);
-        var name = Play.Shows(output)[0].Split('\n').Single(l => l.Contains("IconPromoText")).Split('"')[1];
-        var package = new[] { ("Sky Racer", "com.example.skyracer", "#E53935FF"), ("Puzzle Farm", "com.example.puzzlefarm", "#43A047FF"), ("Bubble Pop", "com.example.bubblepop", "#1E88E5FF") }
-            .Single(g => g.Item1 == name);
-        Assert.Contains("IconPromoButton/Icon (1760,910) image=4x4 " + package.Item3, output);
-        Assert.Contains("[url] market://details?id=" + package.Item2, output);
-        Assert.True(File.Exists(Path.Combine(data, "iconspromo", package.Item2)));
+        // Each menu load tries three random picks, so with two of the three games installed it
+        // may show none; six loads make that all but certain not to happen every time.
+        var loads = string.Concat(Enumerable.Repeat("load 0\nwait 1\nshow\nclick IconPromoButton\n", 6));
+        var output = Play.Run("install com.example.skyracer\ninstall com.example.bubblepop\n" + loads + "quit\n", speed: 2, data: data);
+        var shown = Play.Lines(output, "[show] MenuCanvas/IconPromoAd/IconPromo/IconPromoText");
+        Assert.NotEmpty(shown);
+        Assert.All(shown, l => Assert.EndsWith("text=\"Puzzle Farm\"", l));
+        Assert.Contains("IconPromoButton/Icon (1760,910) image=4x4 #43A047FF", output);
+        Assert.Equal(shown.Length, Play.Lines(output, "[url] market://details?id=com.example.puzzlefarm").Length);
+        Assert.Single(Play.Lines(output, "[url]").Distinct());
+        Assert.True(File.Exists(Path.Combine(data, "iconspromo", "com.example.puzzlefarm")));
     }
 
     [Fact]
