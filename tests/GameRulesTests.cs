@@ -11,18 +11,18 @@ public class GameRulesTests
     {
         Play.Run("level 5\nwait 0.5\nquit\n");
         GameManager.instance.GameOver();
-        Assert.DoesNotContain("GameOver", Play.Output.ToString());
+        Assert.DoesNotContain("GameOver", Play.Output);
         Assert.Equal(1, Time.timeScale);
 
         foreach (var ball in GameObject.FindGameObjectsWithTag("Bird")) ball.SetActive(false);
         GameManager.instance.GameOver();
-        Assert.Contains("[log] GameOver2", Play.Output.ToString());
+        Assert.Contains("[log] GameOver2", Play.Output);
         Assert.Equal(0, Time.timeScale);
 
         foreach (var bottle in GameObject.FindGameObjectsWithTag("Pig")) Object.Destroy(bottle);
         Engine.Frame();
         GameManager.instance.GameOver();
-        Assert.Contains("[analytics] LEVEL_COMPLETE: LEVEL_NUMBER=5", Play.Output.ToString());
+        Assert.Contains("[analytics] LEVEL_COMPLETE: LEVEL_NUMBER=5", Play.Output);
         Assert.Equal(GameState.Won, GameManager.CurrentGameState);
         Assert.Equal(6, PlayerPrefs.GetInt("SelectedLevelNumber"));
     }

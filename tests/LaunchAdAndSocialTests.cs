@@ -28,8 +28,8 @@ public class LaunchAdAndSocialTests
         GameStartup.veryFirstCallInApp = true;
         UnityEngine.Engine.Load(0);
         UnityEngine.Engine.Show();
-        Assert.Single(Play.Lines(Play.Output.ToString(), "[ads] request"));
-        Assert.DoesNotContain("LoadingCanvas", Play.Shows(Play.Output.ToString())[1]);
+        Assert.Single(Play.Lines(Play.Output, "[ads] request"));
+        Assert.DoesNotContain("LoadingCanvas", Play.Shows(Play.Output)[1]);
     }
 
     [Fact]

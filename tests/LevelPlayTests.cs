@@ -234,7 +234,7 @@ public class LevelPlayTests
         Play.Run("level 24\nwait 0.5\nquit\n");
         GameManager.instance.GameWon();
         Engine.Show();
-        Assert.Contains("text=\"LEVEL 24 COMPLETED.\" gradient=#FF6600FF,#FFD933FF,#FFD933FF,#FF6600FF", Play.Output.ToString());
+        Assert.Contains("text=\"LEVEL 24 COMPLETED.\" gradient=#FF6600FF,#FFD933FF,#FFD933FF,#FF6600FF", Play.Output);
     }
 
     [Fact]

@@ -9,8 +9,13 @@ using Xunit;
 /// <summary>Runs a script through the player's command loop from a fresh data folder.</summary>
 public static class Play
 {
+    static StringWriter writer;
+
     /// <summary>Everything the engine printed since the last Run began, calls after it included.</summary>
-    public static StringWriter Output { get; private set; }
+    public static string Output
+    {
+        get { lock (writer) return writer.ToString(); }
+    }
 
     /// <summary>The test runner holds pool threads while a script plays; downloads need more.</summary>
     static Play() => System.Threading.ThreadPool.SetMinThreads(16, 16);
@@ -20,9 +25,9 @@ public static class Play
         data ??= NewDataFolder();
         GameStartup.veryFirstCallInApp = true;
         IconPromoAd.OnGameStart = true;
-        var output = Output = new StringWriter();
-        Program.Run(new StringReader(script), output, new[] { "--data", data, "--speed", speed.ToString(CultureInfo.InvariantCulture) });
-        lock (output) return output.ToString();
+        writer = new StringWriter();
+        Program.Run(new StringReader(script), writer, new[] { "--data", data, "--speed", speed.ToString(CultureInfo.InvariantCulture) });
+        return Output;
     }
 
     public static string[] Lines(string output, string prefix) =>

@@ -17,6 +17,7 @@ namespace UnityEngine
     {
         /// <summary>Scene builders by build index; each creates the objects its scene holds.</summary>
         public static readonly Dictionary<int, Action> Scenes = new Dictionary<int, Action>();
+        /// <summary>Where every output line goes; lines are written under a lock on the writer.</summary>
         public static TextWriter Out = Console.Out;
         /// <summary>Wall-clock pacing: a frame of 1/60 s game time takes 1/60/Speed s.</summary>
         public static float Speed = 1;
@@ -24,7 +25,6 @@ namespace UnityEngine
         public static int ActiveScene { get; private set; }
 
         internal static readonly object Gate = new object();
-        static readonly object outLock = new object();
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Invoke> invokes = new List<Invoke>();
@@ -63,7 +63,8 @@ namespace UnityEngine
 
         public static void Print(string tag, string text)
         {
-            lock (outLock) Out.WriteLine("[" + tag + "] " + text);
+            var writer = Out;
+            lock (writer) writer.WriteLine("[" + tag + "] " + text);
         }
 
         /// <summary>Runs one frame, then waits for the wall clock.</summary>
