@@ -31,7 +31,6 @@ namespace UnityEngine
         static readonly List<(float at, Action action)> posted = new List<(float, Action)>();
         static readonly List<Object> doomed = new List<Object>();
         static readonly ConcurrentDictionary<(Type, string), MethodInfo> methods = new ConcurrentDictionary<(Type, string), MethodInfo>();
-        static long order;
         static bool building;
         internal static int? pendingScene;
         static readonly Stopwatch clock = new Stopwatch();
@@ -201,7 +200,6 @@ namespace UnityEngine
         }
 
         // ---- object registry ----
-        internal static long NextOrder() => Interlocked.Increment(ref order);
         internal static void Register(GameObject go) { lock (Gate) objects.Add(go); }
         internal static List<GameObject> Objects() { lock (Gate) return objects.Where(g => !g.destroyed).ToList(); }
         static List<Behaviour> Unstarted() => Behaviours().Where(b => b.Running && b.awoken && !b.started).ToList();
@@ -426,9 +424,9 @@ namespace UnityEngine
             lock (Gate) invokes.Add(new Invoke { owner = owner, method = method, next = Time.time + time, rate = rate });
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        internal static void CancelInvoke(MonoBehaviour owner)
         {
-            lock (Gate) invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
+            lock (Gate) invokes.RemoveAll(i => i.owner == owner);
         }
 
         static void RunInvokes()

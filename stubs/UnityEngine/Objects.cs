@@ -20,7 +20,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
 
         public static void Destroy(Object obj) => Engine.DestroyLater(obj);
         public static void DestroyObject(Object obj) => Engine.DestroyLater(obj);
@@ -37,7 +36,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelf_ = true, persistent;
-        internal readonly long order = Engine.NextOrder();
         public string tag { get; set; } = "Untagged";
         public Transform transform { get; private set; }
 
@@ -125,8 +123,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, r => r == routine);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
+        public void CancelInvoke() => Engine.CancelInvoke(this);
     }
 
     public class Transform : Component

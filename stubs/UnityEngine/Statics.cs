@@ -22,24 +22,23 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static bool mouseHeld, mouseDown, mouseUp;
+        static bool mouseHeld, mouseDown;
         public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
 
         internal static void SetKey(KeyCode key, bool pressed) => (pressed ? down : up).Add(key);
         internal static void Press(Vector3 at) { mousePosition = at; mouseHeld = mouseDown = true; }
-        internal static void Lift() { mouseHeld = false; mouseUp = true; }
-        internal static void EndFrame() { down.Clear(); up.Clear(); mouseDown = mouseUp = false; }
+        internal static void Lift() => mouseHeld = false;
+        internal static void EndFrame() { down.Clear(); up.Clear(); mouseDown = false; }
         internal static void Reset() { EndFrame(); mouseHeld = false; mousePosition = Vector3.zero; multiTouchEnabled = true; }
     }
 
