@@ -161,23 +161,24 @@ namespace UnityEngine
             lock (Gate)
             {
                 Print("scene", $"{ActiveScene} timeScale={Time.timeScale:0.##}");
-                foreach (var go in Objects().Where(g => g.activeInHierarchy)) Print("show", Describe(go));
+                var camera = Camera.main;
+                foreach (var go in Objects().Where(g => g.activeInHierarchy)) Print("show", Describe(go, camera));
                 foreach (var (rect, text) in GUI.drawn) Print("show", $"gui \"{text}\" {rect}");
             }
         }
 
-        static string Describe(GameObject go)
+        static string Describe(GameObject go, Camera camera)
         {
             var path = go.name;
             for (var t = go.transform.parent; !(t is null); t = t.parent) path = t.gameObject.name + "/" + path;
-            var s = path + " " + ScreenPosition(go.transform);
+            var s = path + " " + ScreenPosition(go.transform, camera);
             var sr = go.GetComponent<SpriteRenderer>();
-            if (sr != null && sr.enabled) s += " sprite=" + Name(sr.sprite) + (sr.color.ToString() == "#FFFFFFFF" ? "" : " color=" + sr.color);
+            if (sr != null && sr.enabled) s += " sprite=" + Name(sr.sprite) + Tint(sr.color);
             var mr = go.GetComponent<MeshRenderer>();
             if (mr != null) s += " material=" + mr.material.color;
             foreach (var g in go.components.OfType<UI.Graphic>().Where(g => g.enabled))
             {
-                if (g is UI.Image img) s += " image=" + Name(img.sprite) + (g.color.ToString() == "#FFFFFFFF" ? "" : " color=" + g.color);
+                if (g is UI.Image img) s += " image=" + Name(img.sprite) + Tint(g.color);
                 if (g is UI.Text txt) s += " text=\"" + txt.text + "\"";
                 var mesh = g.BuildMesh();
                 if (go.GetComponent<UI.BaseMeshEffect>() != null && mesh.currentVertCount >= 4)
@@ -191,11 +192,12 @@ namespace UnityEngine
         }
 
         static string Name(Object o) => o == null ? "none" : o.ToString();
+        static string Tint(Color c) => c.ToString() == "#FFFFFFFF" ? "" : " color=" + c;
 
-        static string ScreenPosition(Transform t)
+        static string ScreenPosition(Transform t, Camera camera)
         {
             Vector3 p = t.position;
-            if (!(t is RectTransform) && Camera.main != null) p = Camera.main.WorldToScreenPoint(p);
+            if (!(t is RectTransform) && camera != null) p = camera.WorldToScreenPoint(p);
             return $"({p.x:0},{p.y:0})";
         }
 
