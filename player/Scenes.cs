@@ -135,7 +135,7 @@ public static class Scenes
         var gameOverAd = Obj("GameOverAd").AddComponent<GameOverAd>();
         gameOverAd.StaticAdImgLandscape = Art("static_ad_landscape");
         gameOverAd.StaticAdImgPortrait = Art("static_ad_portrait");
-        gameOverAd.gameName = "KnockDownBottles";
+        gameOverAd.gameName = "BottleSmash";
 
         var menuCanvas = Canvas("MenuCanvas");
 

@@ -661,7 +661,7 @@ public class GameManager : MonoBehaviour
 
     public void Suggestions()
     {
-        string subject = MyEscapeURL("Knock Down Bottles Suggestions");
+        string subject = MyEscapeURL("Suggestions");
         string body = MyEscapeURL("Please write your suggestions here");
         Application.OpenURL("mailto:" + email + "?subject=" + subject + "&body=" + body);
     }

@@ -189,7 +189,7 @@ public class LevelPlayTests
         var shows = Play.Shows(output);
         Assert.Contains("[show] UICanvas/RatePanel ", shows[0]);
         Assert.Contains("[url] market://details?id=com.jaltedex.knockdownbottles", output);
-        Assert.Contains("[url] mailto:quasavel@gmail.com?subject=Knock%20Down%20Bottles%20Suggestions&body=Please%20write%20your%20suggestions%20here", output);
+        Assert.Contains("[url] mailto:quasavel@gmail.com?subject=Suggestions&body=Please%20write%20your%20suggestions%20here", output);
         Assert.Equal(1, PlayerPrefs.GetInt("KnockDownRateUs"));
         Assert.Contains("[analytics] RATEUS_CLICK", output);
         foreach (var show in shows.Skip(1)) Assert.DoesNotContain("RatePanel", show);

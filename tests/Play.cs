@@ -33,7 +33,7 @@ public static class Play
     public static string[] Lines(string output, string prefix) =>
         output.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(prefix)).ToArray();
 
-    static readonly string root = Path.Combine(Path.GetTempPath(), "knockdown-tests");
+    static readonly string root = Path.Combine(Path.GetTempPath(), "slingshot-game-tests");
 
     /// <summary>A fresh data folder; the folders of an earlier test run are removed first.</summary>
     public static string NewDataFolder()
