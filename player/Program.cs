@@ -17,15 +17,17 @@ public static class Program
     {
         string data = "data";
         float speed = 1;
+        bool online = true;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--data") data = args[i + 1];
             else if (args[i] == "--speed") speed = Number(args[i + 1]);
+            else if (args[i] == "--network") online = OnOff(args[i + 1]);
         }
         Engine.Out = output;
         Engine.Speed = speed;
         Scenes.Register();
-        Engine.Start(data, typeof(GameManager).Assembly);
+        Engine.Start(data, typeof(GameManager).Assembly, Scenes.Package, online);
         string line;
         while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
         {
@@ -44,6 +46,7 @@ public static class Program
     }
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    static bool OnOff(string s) => s == "on" ? true : s == "off" ? false : throw new FormatException();
 
     /// <summary>Runs one command and the frames it takes; false ends the loop.</summary>
     static bool Command(string[] w)
@@ -59,7 +62,7 @@ public static class Program
             case "gui": Engine.Gui(Number(w[1]), Number(w[2])); break;
             case "pause": Engine.Pause(true); break;
             case "resume": Engine.Pause(false); break;
-            case "network": Engine.Network(w[1] == "on" ? true : w[1] == "off" ? false : throw new FormatException()); break;
+            case "network": Engine.Network(OnOff(w[1])); break;
             case "install": Engine.Install(w[1]); break;
             case "message": Engine.Message(w[1], w[2], w.Length > 3 ? string.Join(" ", w, 3, w.Length - 3) : null); break;
             case "level":

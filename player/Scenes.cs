@@ -11,6 +11,9 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
+    /// <summary>The game's own store package, installed on the device from the start.</summary>
+    public const string Package = "com.jaltedex.knockdownbottles";
+
     /// <summary>The store packages of the eight games the quit panel lists when offline.</summary>
     public static readonly string[] BundledGames =
     {
@@ -175,7 +178,7 @@ public static class Scenes
         Ui("InstallButton", prefab.transform, 700, 0, 150, 77).AddComponent<Image>().sprite = Art("install");
 
         var moreGames = canvas.AddComponent<CustomMoreGames>();
-        moreGames.gameIdentifier = "com.jaltedex.knockdownbottles";
+        moreGames.gameIdentifier = Package;
         moreGames.gamePrefab = prefab;
         moreGames.AdPanel = panel;
         moreGames.stripImg = Ui("Strip", panel.transform, 0, 400, 1600, 80);

@@ -25,11 +25,9 @@ public class LaunchAdAndSocialTests
         Assert.Contains($"[ads] failed to load {Unit}", output);
         Assert.DoesNotContain("LoadingCanvas", Play.Shows(output)[0]);
 
-        GameStartup.veryFirstCallInApp = true;
-        UnityEngine.Engine.Load(0);
-        UnityEngine.Engine.Show();
-        Assert.Single(Play.Lines(Play.Output, "[ads] request"));
-        Assert.DoesNotContain("LoadingCanvas", Play.Shows(Play.Output)[1]);
+        output = Play.Run("wait 2\nshow\nquit\n", network: "off");
+        Assert.DoesNotContain("[ads] request", output);
+        Assert.DoesNotContain("LoadingCanvas", Play.Shows(output)[0]);
     }
 
     [Fact]

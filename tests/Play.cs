@@ -20,13 +20,13 @@ public static class Play
     /// <summary>The test runner holds pool threads while a script plays; downloads need more.</summary>
     static Play() => System.Threading.ThreadPool.SetMinThreads(16, 16);
 
-    public static string Run(string script, float speed = 30, string data = null)
+    public static string Run(string script, float speed = 30, string data = null, string network = "on")
     {
         data ??= NewDataFolder();
         GameStartup.veryFirstCallInApp = true;
         IconPromoAd.OnGameStart = true;
         writer = new StringWriter();
-        Program.Run(new StringReader(script), writer, new[] { "--data", data, "--speed", speed.ToString(CultureInfo.InvariantCulture) });
+        Program.Run(new StringReader(script), writer, new[] { "--data", data, "--speed", speed.ToString(CultureInfo.InvariantCulture), "--network", network });
         return Output;
     }
 

@@ -47,7 +47,7 @@ public class PromotionTests
     public void MoreGamesWithEveryGameInstalledSaysSo()
     {
         using var server = new Server();
-        var installs = "install com.jaltedex.knockdownbottles\ninstall com.example.skyracer\ninstall com.example.puzzlefarm\ninstall com.example.candytower\n";
+        var installs = "install com.example.skyracer\ninstall com.example.puzzlefarm\ninstall com.example.candytower\n";
         var show = Play.Shows(Play.Run(installs + "click MoreGamesButton\nwait 4\nshow\nquit\n", speed: 2))[0];
         Assert.Contains("[show] MoreGamesCanvas/MoreGamesPanel/NoMoreGames (960,540) text=\"No more games\"", show);
         Assert.DoesNotContain("MoreGame(Clone)", show);

@@ -39,9 +39,10 @@ namespace UnityEngine
 
         class Invoke { public MonoBehaviour owner; public string method; public float next, rate; }
 
-        /// <summary>Fresh start: clears every object and the clock, opens the data folder, runs the
-        /// game's [RuntimeInitializeOnLoadMethod] statics and builds scene 0.</summary>
-        public static void Start(string dataDir, Assembly game)
+        /// <summary>Fresh start: clears every object and the clock, opens the data folder, sets up the
+        /// device (the game's own package installed, online or not), runs the game's
+        /// [RuntimeInitializeOnLoadMethod] statics and builds scene 0.</summary>
+        public static void Start(string dataDir, Assembly game, string package, bool online)
         {
             lock (Gate)
             {
@@ -49,7 +50,7 @@ namespace UnityEngine
                 lock (coroutines) coroutines.Clear();
                 invokes.Clear(); posted.Clear(); doomed.Clear();
                 Time.Reset(); unscaledTime = 0; Input.Reset(); GUI.Reset(); Physics2D.Reset();
-                Application.Reset(Path.GetFullPath(dataDir));
+                Application.Reset(Path.GetFullPath(dataDir), package, online);
                 Debug.logger.logEnabled = true;
                 QuitRequested = false; pendingScene = null;
                 clock.Restart(); nextFrameAt = 0;
@@ -126,7 +127,7 @@ namespace UnityEngine
         }
         public static void Network(bool on)
         {
-            Application.internetReachability = on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+            Application.SetNetwork(on);
             Frame();
         }
         public static void Install(string package) { lock (AndroidJavaObject.Installed) AndroidJavaObject.Installed.Add(package); Frame(); }

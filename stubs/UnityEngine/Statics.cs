@@ -70,14 +70,21 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; internal set; }
         public static int targetFrameRate { get; set; }
 
-        internal static void Reset(string dataDir)
+        internal static void Reset(string dataDir, string package, bool online)
         {
             Directory.CreateDirectory(dataDir);
             persistentDataPath = dataDir;
-            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            SetNetwork(online);
             PlayerPrefs.Load();
-            lock (AndroidJavaObject.Installed) AndroidJavaObject.Installed.Clear();
+            lock (AndroidJavaObject.Installed)
+            {
+                AndroidJavaObject.Installed.Clear();
+                AndroidJavaObject.Installed.Add(package);
+            }
         }
+
+        internal static void SetNetwork(bool on) =>
+            internetReachability = on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 
         public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
         public static void OpenURL(string url) => Engine.Print("url", url);
