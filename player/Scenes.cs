@@ -30,9 +30,9 @@ public static class Scenes
     }
 
     // ---- helpers ----
-    static GameObject Obj(string name, Transform parent = null, float x = 0, float y = 0, bool active = true)
+    static GameObject Obj(string name, Transform parent = null, float x = 0, float y = 0, bool active = true, params Type[] components)
     {
-        var go = new GameObject(name);
+        var go = new GameObject(name, components);
         go.transform.SetParent(parent, false);
         go.transform.localPosition = new Vector3(x, y, 0);
         go.SetActive(active);
@@ -53,11 +53,8 @@ public static class Scenes
     /// <summary>A UI object; its position is in screen pixels relative to its parent.</summary>
     static GameObject Ui(string name, Transform parent, float x, float y, float w = 100, float h = 100, bool active = true)
     {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent, false);
-        go.transform.localPosition = new Vector3(x, y, 0);
+        var go = Obj(name, parent, x, y, active, typeof(RectTransform));
         ((RectTransform)go.transform).sizeDelta = new Vector2(w, h);
-        go.SetActive(active);
         return go;
     }
 
@@ -224,7 +221,8 @@ public static class Scenes
         var life = Obj("LifeManagement").AddComponent<LifeManagement>();
         life.slingshot = slingshot;
         life.redBirds = Enumerable.Range(0, 14).Select(i => Ball(i, fragments)).ToArray();
-        life.Levels = Enumerable.Range(1, 24).Select(n => Level(n, fragments)).ToArray();
+        var levels = Obj("Levels").transform;
+        life.Levels = Enumerable.Range(1, 24).Select(n => Level(n, levels, fragments)).ToArray();
         // Alignments 3, 4 and 5 pin the slingshot to the left, middle and right of the screen; each
         // offset brings it back near the left edge.
         int[] alignment = { 3, 4, 3, 3, 3, 3, 3, 5, 5, 3, 4, 4, 3, 4, 5, 5, 3, 4, 4, 3, 3, 4, 3, 3 };
@@ -264,7 +262,7 @@ public static class Scenes
         gm.Pigs = new List<GameObject>();
         gm.SlingshotGameObject = slingshot;
         gm.LifeManagementGameObject = life.gameObject;
-        gm.LevelsGameObject = life.Levels[0].transform.parent.gameObject;
+        gm.LevelsGameObject = levels.gameObject;
 
         var ui = Canvas("UICanvas");
         gm.UICanvas = ui;
@@ -364,13 +362,10 @@ public static class Scenes
         breaker.breakObj = fragments["Green"];
     }
 
-    static Transform levelsRoot;
-
     /// <summary>Bottles in a row on a shelf from x 1, one unit apart, and a crate on the first.</summary>
-    static GameObject Level(int n, Dictionary<string, GameObject> fragments)
+    static GameObject Level(int n, Transform levels, Dictionary<string, GameObject> fragments)
     {
-        if (n == 1) levelsRoot = Obj("Levels").transform;
-        var level = Obj("Level" + n, levelsRoot, 0, 0, false);
+        var level = Obj("Level" + n, levels, 0, 0, false);
         int count = BottlesPerLevel[n - 1];
         var shelf = Obj("Shelf", level.transform, 1f + count / 2f, -3.8f);
         Sprite(shelf, "shelf");

@@ -2,5 +2,9 @@ using UnityEngine;
 
 public class AudioPlayOneShot : MonoBehaviour
 {
-    public void Start()  { GetComponent<AudioSource>().PlayOneShot(GetComponent<AudioSource>().clip); }
+    public void Start()
+    {
+        AudioSource source = GetComponent<AudioSource>();
+        source.PlayOneShot(source.clip);
+    }
 }

@@ -9,6 +9,7 @@ public class LevelPlayTests
     // The ball waits at screen (259, 454); pulled 126 px straight back it hits the first bottle.
     const string Hit = "touch 259 454\ndrag 133 454\nrelease\n";
     const string Drop = "touch 259 454\nrelease\n";
+    static readonly string Misses = string.Concat(Enumerable.Repeat(Drop + "wait 7\n", 4));
 
     [Fact]
     public void EachLevelGetsItsLayoutBallsAndBottles()
@@ -97,8 +98,7 @@ public class LevelPlayTests
     [Fact]
     public void LosingStopsTimeAndTheNativeButtonsReviveOrReturn()
     {
-        var misses = string.Concat(Enumerable.Repeat(Drop + "wait 7\n", 4));
-        var output = Play.Run("level 2\nwait 0.5\n" + misses + "wait 3\nshow\nmessage MyTT sse\nmessage MyTTs sse2\nshow\ngui 300 150\nwait 0.5\nshow\nquit\n");
+        var output = Play.Run("level 2\nwait 0.5\n" + Misses + "wait 3\nshow\nmessage MyTT sse\nmessage MyTTs sse2\nshow\ngui 300 150\nwait 0.5\nshow\nquit\n");
         var shows = Play.Shows(output);
         Assert.Contains("[java] com.dradatia.qqkd.vivo.HhMy.shibai()", output);
         Assert.Contains("[scene] 2 timeScale=0", shows[0]);
@@ -110,7 +110,7 @@ public class LevelPlayTests
         Assert.Contains("[show] Ball1 (269,454)", shows[2]);
         Assert.DoesNotContain("看视频复活", shows[2]);
 
-        output = Play.Run("level 2\nwait 0.5\n" + misses + "wait 3\nmessage MyTTs sse2\ngui 300 250\nwait 0.2\nshow\nquit\n");
+        output = Play.Run("level 2\nwait 0.5\n" + Misses + "wait 3\nmessage MyTTs sse2\ngui 300 250\nwait 0.2\nshow\nquit\n");
         Assert.Contains("[scene] 1 timeScale=1", Play.Shows(output).Last());
         Assert.Contains("[java] com.xss.qqkd.vivo.PString.adkaiguankongzhi(8)", output);
     }
@@ -118,11 +118,10 @@ public class LevelPlayTests
     [Fact]
     public void WhenTimeRunsAgainTheFailedPanelShows()
     {
-        var misses = string.Concat(Enumerable.Repeat(Drop + "wait 7\n", 4));
         // Each second of running time the repeating check stops time again, so play is resumed
         // until the five seconds of the loss delay have passed.
         var resume = string.Concat(Enumerable.Repeat("key Escape\nclick PlayButton\nwait 1.2\n", 6));
-        var output = Play.Run("level 2\nwait 0.5\n" + misses + "wait 3\n" + resume + "wait 1\nshow\nquit\n");
+        var output = Play.Run("level 2\nwait 0.5\n" + Misses + "wait 3\n" + resume + "wait 1\nshow\nquit\n");
         var show = Play.Shows(output).Last();
         Assert.Contains("[analytics] LEVEL_FAILED: LEVEL_NUMBER=2", output);
         Assert.Contains("UICanvas/GameLevelStatus (960,840) text=\"LEVEL 2 FAILED!\"", show);

@@ -192,7 +192,7 @@ namespace UnityEngine
             return s;
         }
 
-        static string Name(Object o) => o == null ? "none" : o.ToString();
+        internal static string Name(Object o) => o == null ? "none" : o.ToString();
         static string Tint(Color c) => c.ToString() == "#FFFFFFFF" ? "" : " color=" + c;
 
         static string ScreenPosition(Transform t, Camera camera)

@@ -112,8 +112,8 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
         static AndroidJavaObject Of(string className, object value) => new AndroidJavaObject(className) { value = value };
 
-        public void CallStatic(string method, params object[] args) =>
-            Engine.Print("java", className + "." + method + "(" + string.Join(", ", args) + ")");
+        public void CallStatic(string method, params object[] args) => Print(method, args);
+        void Print(string method, object[] args) => Engine.Print("java", className + "." + method + "(" + string.Join(", ", args) + ")");
 
         public T GetStatic<T>(string field)
         {
@@ -139,7 +139,7 @@ namespace UnityEngine
                 case "java.util.List.get":
                     result = Of("android.content.pm.PackageInfo", ((List<string>)value)[(int)args[0]]); break;
                 default:
-                    Engine.Print("java", className + "." + method + "(" + string.Join(", ", args) + ")"); break;
+                    Print(method, args); break;
             }
             return result == null ? default : (T)result;
         }

@@ -114,12 +114,12 @@ namespace UnityEngine
         public void Play()
         {
             isPlaying = true;
-            Engine.Print("audio", "play " + (clip == null ? "none" : clip.name) + " on " + gameObject.name);
+            Engine.Print("audio", "play " + Engine.Name(clip) + " on " + gameObject.name);
         }
 
         public void Stop() => isPlaying = false;
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) =>
-            Engine.Print("audio", "one shot " + (clip == null ? "none" : clip.name) + " on " + gameObject.name);
+            Engine.Print("audio", "one shot " + Engine.Name(clip) + " on " + gameObject.name);
     }
 }
