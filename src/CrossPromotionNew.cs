@@ -1,7 +1,7 @@
 /*
  * Fills a scroll list with buttons for other games, each opening a store page when tapped. On
  * enable it removes earlier entries tagged prototype. If the device reports a network, it
- * downloads a JSON list on a worker thread; otherwise it shows eight bundled games. ProcessJSON
+ * downloads a JSON list in a coroutine; otherwise it shows eight bundled games. ProcessJSON
  * picks the list matching this object's tag and starts one coroutine per entry, which fetches a
  * WebP icon, makes a sprite and adds a button. Every request URL carries a seconds timestamp so a
  * cached copy is not reused.
@@ -21,7 +21,6 @@ public class CrossPromotionNew : MonoBehaviour
 {
     private string ANDROID_JSON_URL = "http://promo.example/games/android/crosspromotion/newpromotion/gamepromotion.JSON";
     private string IOS_JSON_URL = "http://promo.example/games/ios/crosspromotion/newpromotion/gamepromotion.JSON";
-    private Thread thread;
     private JsonData jsonData;
     public GameObject button;
     public GameObject content;
@@ -41,8 +40,7 @@ public class CrossPromotionNew : MonoBehaviour
         DestroyAll();
         if (InternetStatus())
         {
-            thread = new Thread(DownloadJSON);
-            thread.Start();
+            StartCoroutine(DownloadJSON());
         }
         else
         {
@@ -82,27 +80,32 @@ public class CrossPromotionNew : MonoBehaviour
         }
     }
 
-    void DownloadJSON()
+    IEnumerator DownloadJSON()
     {
+        // Requests the Android list URL, then polls once a frame until the request finishes,
+        // dropping it if reachability is lost.
+        WWW www = new WWW(ANDROID_JSON_URL + getUTCTime());
+        while (www != null && !www.isDone)
+        {
+            if (!InternetStatus())
+            {
+                www.Dispose();
+                www = null;
+                break;
+            }
+            yield return null;
+        }
         try
         {
-            // Requests the Android list URL, then polls until the request finishes, dropping it if
-            // reachability is lost.
-            WWW www = new WWW(ANDROID_JSON_URL + getUTCTime());
-            while (www != null && !www.isDone)
-            {
-                if (!InternetStatus())
-                {
-                    www.Dispose();
-                    www = null;
-                    break;
-                }
-            }
-            if (www.error == null && www.isDone && www.bytes.Length > 0)
+            if (www != null && www.error == null && www.isDone && www.bytes.Length > 0)
             {
                 ProcessJSON(www.text);
                 www.Dispose();
                 www = null;
+            }
+            else if (www != null)
+            {
+                www.Dispose();
             }
         }
         catch (Exception e) { Debug.Log("Download Exception" + e.Message); }
@@ -173,6 +176,10 @@ public class CrossPromotionNew : MonoBehaviour
                 loading.SetActive(false);
             www.Dispose();
             www = null;
+        }
+        else if (www != null)
+        {
+            www.Dispose();
         }
     }
 

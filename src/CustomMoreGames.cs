@@ -67,7 +67,6 @@ public class CustomMoreGames : MonoBehaviour
     GameObject[] games;
     Coroutine DownloadCoroutien;
     Coroutine checkNetCoroutien;
-    Thread th;
     int failedtoDownload;
     [HideInInspector]
     public Text NoMoreGamesText;
@@ -103,29 +102,28 @@ public class CustomMoreGames : MonoBehaviour
     }
 
     #region Thread
-void DownloadJSON()
+IEnumerator DownloadJSON()
     {
-        if (!File.Exists(filepath))
+        if (File.Exists(filepath))
         {
             File.Delete(filepath);
         }
 
+        WWW www_JSON = new WWW(IconPromoAd.domainName + "games/android/crosspromotion/moregames/moregames.JSON" + getUTCTime());
+        while (!www_JSON.isDone)
+        {
+          if (!InternetStatus())
+          {
+              www_JSON.Dispose();
+              www_JSON = null;
+              break;
+          }
+          yield return null;
+        }
+
         try
         {
-            
-            WWW www_JSON = new WWW(IconPromoAd.domainName + "games/android/crosspromotion/moregames/moregames.JSON" + getUTCTime());
-            while (!www_JSON.isDone)
-            {
-              if (!InternetStatus())
-              {
-                  www_JSON.Dispose();
-                  www_JSON = null;
-                  break;
-              }
-
-            }
-
-            if (www_JSON.error == null && www_JSON.isDone && www_JSON.bytes.Length > 0)
+            if (www_JSON != null && www_JSON.error == null && www_JSON.isDone && www_JSON.bytes.Length > 0)
             {
                 try
                 {
@@ -239,8 +237,7 @@ void DownloadJSON()
         {
             if (!jsonDownloaded)
             {
-                th = new Thread(DownloadJSON);
-                th.Start();
+                StartCoroutine(DownloadJSON());
             }
             
 
@@ -264,8 +261,7 @@ void DownloadJSON()
         {
             if (!jsonDownloaded)
             {
-                th = new Thread(DownloadJSON);
-                th.Start();
+                StartCoroutine(DownloadJSON());
             }
 
             else
@@ -288,8 +284,7 @@ void DownloadJSON()
             {
                 if (!jsonDownloaded)
                 {
-                    th = new Thread(DownloadJSON);
-                    th.Start();
+                    StartCoroutine(DownloadJSON());
                 }
 
                 else
@@ -464,7 +459,7 @@ void DownloadJSON()
                             checkNetCoroutien = StartCoroutine(CheckNet());
                         }
                         #region all downloaded
-                        if (Directory.GetFiles(iconsPath).Length == entryCount-failedtoDownload &&games[i].transform .GetChild (0).GetChild(0).gameObject .activeInHierarchy && !games[i-1].transform.GetChild(0).GetChild(0).gameObject.activeInHierarchy )
+                        if (Directory.GetFiles(iconsPath).Length == entryCount-failedtoDownload &&games[i].transform .GetChild (0).GetChild(0).gameObject .activeInHierarchy && i > 0 && games[i - 1] != null && !games[i-1].transform.GetChild(0).GetChild(0).gameObject.activeInHierarchy )
                         {
                             allImagesDownloaded = true;
                             if (games[i] != null)
@@ -479,7 +474,7 @@ void DownloadJSON()
                     {
                         #region
 
-                        if (i == entryCount - 1 && games[i]!=null)
+                        if (i == entryCount - 1 && i > 0 && games[i]!=null && games[i - 1] != null)
                         {
                             if (games[i].transform.GetChild(0).GetChild(0).gameObject.activeInHierarchy && !games[i - 1].transform.GetChild(0).GetChild(0).gameObject.activeInHierarchy )
                             {
@@ -503,7 +498,7 @@ void DownloadJSON()
             else
             {          
                
-                        if (games[entryCount-1] != null && games[entryCount-2] != null)
+                        if (entryCount > 1 && games[entryCount-1] != null && games[entryCount-2] != null)
                         {
                             if (games[entryCount-1].transform.GetChild(0).GetChild(0).gameObject.activeInHierarchy && !games[entryCount - 2].transform.GetChild(0).GetChild(0).gameObject.activeInHierarchy )
                             {

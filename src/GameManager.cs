@@ -374,9 +374,9 @@ public class GameManager : MonoBehaviour
     }
     /// <summary>
     /// Judges the scene by tag counts, not by Pigs. If no Pig-tagged object is left, the level is
-    /// won at once and OnNext raises the level and reloads. If Pig objects remain, no Bird-tagged
-    /// object is left and the flag is still set, the failure sequence starts. Any other case does
-    /// nothing, and the repeating check tries again.
+    /// won at once and, below the last level, OnNext raises the level and reloads. If Pig objects
+    /// remain, no Bird-tagged object is left and the flag is still set, the failure sequence
+    /// starts. Any other case does nothing, and the repeating check tries again.
     /// </summary>
     public void GameOver()
     {        
@@ -388,14 +388,15 @@ public class GameManager : MonoBehaviour
             CurrentGameState = GameState.Won;
             GameWon();
             GameOver_ScrollView.SetActive(false);
-            OnNext();
+            // The last level has no next one, so its won panel stays.
+            if (PlayerPrefs.GetInt("SelectedLevelNumber") != 24)
+                OnNext();
         }
         else if (GetAllPigs.Count != 0 && GetAllBirds.Count == 0 && FinalBallDestroyGameOverCheck == true)
         {
             Debug.Log("GameOver2");
-            // The loss is declared by the coroutine below. WaitForSeconds and InvokeRepeating both
-            // count scaled time, so once time scale is set to 0 at the end of this branch, both
-            // wait until time resumes.
+            // The loss is declared by the coroutine below, which counts real time, so it comes
+            // although time scale is set to 0 at the end of this branch.
             StartCoroutine(WaitForSeconds(5));
             GameOver_ScrollView.SetActive(false);
             // Each call builds a Java object by class name and calls a static method on its class;
@@ -437,7 +438,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     IEnumerator WaitForSeconds(float seconds)
     {
-        yield return new WaitForSeconds(seconds);
+        yield return new WaitForSecondsRealtime(seconds);
         CurrentGameState = GameState.Lost;
         FinalBallDestroyGameOverCheck = false;
         GameLost();
@@ -540,6 +541,8 @@ public class GameManager : MonoBehaviour
 
     public void OnHome()
     {
+        // As in OnClose: time scale would otherwise stay at 0 in the menu.
+        Time.timeScale = 1;
         Application.LoadLevel(0);
     }
 

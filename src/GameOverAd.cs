@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using System;
 using LitJson;
 using System.Threading;
+using System.Collections;
 using System.Collections.Generic;
 
 public class GameOverAd : MonoBehaviour
@@ -25,7 +26,6 @@ public class GameOverAd : MonoBehaviour
     string[] packageNames;
     string[] imageDownloadedPackageNames;
 
-    Thread th;
     public bool isAdLoaded = false;
 
     bool jsonDownloaded = false, usePreviousJson = false;
@@ -73,8 +73,7 @@ public class GameOverAd : MonoBehaviour
 
         if (InternetStatus())
         {
-            th = new Thread(DownloadCrossPromotionJSON);
-            th.Start();
+            StartCoroutine(DownloadCrossPromotionJSON());
         }
         else
         {
@@ -92,21 +91,22 @@ public class GameOverAd : MonoBehaviour
         return "?t=" + SinceEpoch.ToString();
     }
 
-    void DownloadCrossPromotionJSON()
+    IEnumerator DownloadCrossPromotionJSON()
     {
+        WWW www = new WWW(jsonURL + getUTCTime());
+
+        while (!www.isDone)
+        {
+            if (!InternetStatus())
+            {
+                www.Dispose();
+                www = null;
+                break;
+            }
+            yield return null;
+        }
         try
         {
-            WWW www = new WWW(jsonURL + getUTCTime());
-
-            while (!www.isDone)
-            {
-                if (!InternetStatus())
-                {
-                    www.Dispose();
-                    www = null;
-                    break;
-                }
-            }
             if (www.error == null && www.isDone && www.bytes.Length > 0)
             {
                 jsonString = www.text;
@@ -154,7 +154,7 @@ public class GameOverAd : MonoBehaviour
                         }
                     }
 
-                    DownloadImage();
+                    StartCoroutine(DownloadImage());
 
                     jsonDownloaded = true;
 
@@ -176,7 +176,7 @@ public class GameOverAd : MonoBehaviour
         }
     }
 
-    void DownloadImage()
+    IEnumerator DownloadImage()
     {
         for (int i = 0; i < entryCount; i++)
         {
@@ -205,6 +205,7 @@ public class GameOverAd : MonoBehaviour
                         www = null;
                         break;
                     }
+                    yield return null;
                 }
 
                 if (www != null)
@@ -269,7 +270,7 @@ public class GameOverAd : MonoBehaviour
                         System.IO.Directory.CreateDirectory(imagesDirPath);
                     }
 
-                    DownloadImage();
+                    StartCoroutine(DownloadImage());
 
                     usePreviousJson = true;
 
@@ -337,7 +338,9 @@ public class GameOverAd : MonoBehaviour
 
                 if (!File.Exists(GetImagePath(packgs[i])))
                 {
+                    // A game whose image is missing can't be shown, so the next one is checked.
                     allInstalled = true;
+                    continue;
                 }
                 else
                 {

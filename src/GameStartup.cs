@@ -36,7 +36,6 @@ public class GameStartup : MonoBehaviour
     public InterstitialAd interstitial;
     public GameObject LoadingCanvas;
     IEnumerator coroutine;
-    System.Threading.Thread thread;
 
     /// <summary>
     /// Runs before the first scene loads, so each play session starts with the flag false.
@@ -67,6 +66,7 @@ public class GameStartup : MonoBehaviour
             }
             else if (!InternetStatus() && LoadingCanvas.activeInHierarchy)
             {
+                LaunchAdsShownOnce = true;
                 LoadingCanvas.SetActive(false);
             }
         }
@@ -91,10 +91,6 @@ public class GameStartup : MonoBehaviour
     {
         // Stops the timeout so it cannot hide the canvas or destroy the ad after it has loaded.
         StopCoroutine(coroutine);
-        if (thread.IsAlive)
-        {
-            thread.Abort();
-        }
 
         // Shows the ad only while the canvas is still up; if the timeout already hid it, the late
         // ad is not shown.
@@ -111,10 +107,6 @@ public class GameStartup : MonoBehaviour
     public void HandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         StopCoroutine(coroutine);
-        if (thread.IsAlive)
-        {
-            thread.Abort();
-        }
 
         launchAdState = State.Failed;
         // A failure counts as shown, so a later pause will not retry the request.
@@ -166,10 +158,6 @@ public class GameStartup : MonoBehaviour
                         interstitial.Destroy();
                     }
                     StopCoroutine(coroutine);
-                    if (thread.IsAlive)
-                    {
-                        thread.Abort();
-                    }
                     if (LoadingCanvas.activeInHierarchy)
                     {
                         LoadingCanvas.SetActive(false);
@@ -220,11 +208,9 @@ public class GameStartup : MonoBehaviour
             interstitial.Destroy();
         }
         LoadingCanvas.SetActive(false);
+        // Given up like a failed load, so a later pause does not request the ad again.
+        launchAdState = State.Failed;
         StopCoroutine(coroutine);
-        if (thread.IsAlive)
-        {
-            thread.Abort();
-        }
     }
 
     public void RequestAdmob()
@@ -232,8 +218,7 @@ public class GameStartup : MonoBehaviour
         // Set before loading so that a pause during the load is caught by OnApplicationPause.
         launchAdState = State.Requesting;
 
-        thread = new System.Threading.Thread(new System.Threading.ThreadStart(TimeOut));
-        thread.Start();
+        TimeOut();
 
         string adUnitId = LaunchAdUnitId;
         interstitial = new InterstitialAd(adUnitId);

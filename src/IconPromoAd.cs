@@ -289,6 +289,7 @@ public class IconPromoAd : MonoBehaviour
                     Debug.LogError("Exception Error : " + ex.Message);
                 }
             }
+            www.Dispose();
         }
     }
 

@@ -25,6 +25,15 @@ public class GameRulesTests
         Assert.Contains("[analytics] LEVEL_COMPLETE: LEVEL_NUMBER=5", Play.Output);
         Assert.Equal(GameState.Won, GameManager.CurrentGameState);
         Assert.Equal(6, PlayerPrefs.GetInt("SelectedLevelNumber"));
+
+        // The last level has no next one: its won panel stays.
+        Play.Run("level 24\nwait 0.5\nquit\n");
+        foreach (var bottle in GameObject.FindGameObjectsWithTag("Pig")) Object.Destroy(bottle);
+        Engine.Frame();
+        GameManager.instance.GameOver();
+        Engine.Frame();
+        Assert.Equal(24, PlayerPrefs.GetInt("SelectedLevelNumber"));
+        Assert.True(GameManager.instance.GameWonPanel.activeInHierarchy);
     }
 
     [Fact]

@@ -25,15 +25,16 @@ public class LaunchAdAndSocialTests
         Assert.Contains($"[ads] failed to load {Unit}", output);
         Assert.DoesNotContain("LoadingCanvas", Play.Shows(output)[0]);
 
-        output = Play.Run("wait 2\nshow\nquit\n", network: "off");
+        // Launched offline, a pause and a resume online don't request it either.
+        output = Play.Run("wait 2\npause\nnetwork on\nresume\nwait 2\nshow\nquit\n", network: "off");
         Assert.DoesNotContain("[ads] request", output);
+        Assert.DoesNotContain("[exception]", output);
         Assert.DoesNotContain("LoadingCanvas", Play.Shows(output)[0]);
     }
 
     [Fact]
     public void PausingWhileRequestingRequestsAgainOnResume()
     {
-        // The request's timeout thread must have ended before the pause, which aborts it if alive.
         var output = Play.Run("wait 0.2\npause\nshow\nresume\nwait 1.5\nquit\n", speed: 1);
         Assert.DoesNotContain("LoadingCanvas", Play.Shows(output)[0]);
         Assert.Equal(2, Play.Lines(output, "[ads] request").Length);

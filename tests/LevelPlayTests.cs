@@ -116,13 +116,11 @@ public class LevelPlayTests
     }
 
     [Fact]
-    public void WhenTimeRunsAgainTheFailedPanelShows()
+    public void FiveSecondsAfterTheLossTheFailedPanelShowsWhileTimeStaysStopped()
     {
-        // Each second of running time the repeating check stops time again, so play is resumed
-        // until the five seconds of the loss delay have passed.
-        var resume = string.Concat(Enumerable.Repeat("key Escape\nclick PlayButton\nwait 1.2\n", 6));
-        var output = Play.Run("level 2\nwait 0.5\n" + Misses + "wait 3\n" + resume + "wait 1\nshow\nquit\n");
+        var output = Play.Run("level 2\nwait 0.5\n" + Misses + "wait 6\nshow\nquit\n");
         var show = Play.Shows(output).Last();
+        Assert.Contains("[scene] 2 timeScale=0", show);
         Assert.Contains("[analytics] LEVEL_FAILED: LEVEL_NUMBER=2", output);
         Assert.Contains("UICanvas/GameLevelStatus (960,840) text=\"LEVEL 2 FAILED!\"", show);
         Assert.Contains("[show] UICanvas/GameFailedPanel/GameOverPanel/PromoAdButton (960,590) image=static_ad_portrait button", show);
@@ -143,7 +141,7 @@ public class LevelPlayTests
         Assert.DoesNotContain("PausePanel", shows[1]);
         Assert.Contains("[scene] 2 timeScale=1", shows[4]);
         Assert.DoesNotContain("PausePanel", shows[4]);
-        Assert.Contains("[scene] 0 ", shows[5]);
+        Assert.Contains("[scene] 0 timeScale=1", shows[5]);
         Assert.Contains("[scene] 1 timeScale=1", shows[6]);
     }
 

@@ -6,10 +6,8 @@ using Xunit;
 /// <summary>The promotion panels against the promotion server stand-in.</summary>
 public class PromotionTests
 {
-    const string Lose = "level 2\nwait 0.5\n" + Misses + Resume + "wait 1\n";
+    const string Lose = "level 2\nwait 0.5\n" + Misses + "wait 6\n";
     const string Misses = "touch 269 454\nrelease\nwait 7\ntouch 269 454\nrelease\nwait 7\ntouch 269 454\nrelease\nwait 7\ntouch 269 454\nrelease\nwait 10\n";
-    const string Resume = "key Escape\nclick PlayButton\nwait 1.2\nkey Escape\nclick PlayButton\nwait 1.2\nkey Escape\nclick PlayButton\nwait 1.2\n"
-        + "key Escape\nclick PlayButton\nwait 1.2\nkey Escape\nclick PlayButton\nwait 1.2\nkey Escape\nclick PlayButton\nwait 1.2\n";
 
     [Fact]
     public void IconPromoShowsAGameNotInstalledOpensItsPageAndKeepsItsIcon()

@@ -36,6 +36,7 @@ namespace UnityEngine
         static readonly Stopwatch clock = new Stopwatch();
         static double nextFrameAt;
         internal static float unscaledTime;
+        static Thread mainThread;
 
         class Invoke { public MonoBehaviour owner; public string method; public float next, rate; }
 
@@ -54,6 +55,7 @@ namespace UnityEngine
                 Debug.logger.logEnabled = true;
                 QuitRequested = false; pendingScene = null;
                 clock.Restart(); nextFrameAt = 0;
+                mainThread = Thread.CurrentThread;
             }
             foreach (var m in game.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                          .Where(m => m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>() != null))
@@ -372,10 +374,16 @@ namespace UnityEngine
             lock (Gate) posted.Add((unscaledTime + delay, action));
         }
 
-        // ---- coroutines and invokes; callable from the game's worker threads, which run a new
-        // coroutine's first part themselves ----
+        /// <summary>The engine's rule for its calls: a thread the game starts itself may not make them.</summary>
+        internal static void MainThreadOnly(string member)
+        {
+            if (Thread.CurrentThread != mainThread) throw new InvalidOperationException(member + " can only be called from the main thread.");
+        }
+
+        // ---- coroutines and invokes ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
+            MainThreadOnly("StartCoroutine");
             var c = new Coroutine { owner = owner, routine = routine };
             Advance(c);
             if (!c.done) lock (coroutines) coroutines.Add(c);
@@ -391,6 +399,7 @@ namespace UnityEngine
             if (!more || c.done) { c.done = true; return; }
             c.waiting = c.routine.Current;
             if (c.waiting is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
+            if (c.waiting is WaitForSecondsRealtime r) c.resumeAt = unscaledTime + r.seconds;
         }
 
         static bool Ready(Coroutine c)
@@ -398,6 +407,7 @@ namespace UnityEngine
             switch (c.waiting)
             {
                 case WaitForSeconds _: return Time.time >= c.resumeAt;
+                case WaitForSecondsRealtime _: return unscaledTime >= c.resumeAt;
                 case WWW w: return w.isDone;
                 case AsyncOperation a: return a.isDone;
                 case Coroutine other: return other.done;

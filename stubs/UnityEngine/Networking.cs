@@ -34,8 +34,8 @@ namespace UnityEngine
             }
         }
         volatile bool done_;
-        /// <summary>Polled in busy loops by the game's threads, so a poll that finds it running
-        /// gives up the processor for a moment.</summary>
+        /// <summary>Polled in busy loops by the game, so a poll that finds it running gives up the
+        /// processor for a moment.</summary>
         public bool done
         {
             get
@@ -82,7 +82,11 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         readonly Fetch fetch;
-        public WWW(string url) { fetch = new Fetch(url); }
+        public WWW(string url)
+        {
+            Engine.MainThreadOnly("WWW");
+            fetch = new Fetch(url);
+        }
         public bool isDone => fetch.done;
         public string error => fetch.done ? fetch.error : null;
         public byte[] bytes => fetch.done ? fetch.bytes : new byte[0];

@@ -67,7 +67,15 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get; private set; }
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static NetworkReachability internetReachability { get; internal set; }
+        static NetworkReachability reachability;
+        public static NetworkReachability internetReachability
+        {
+            get
+            {
+                Engine.MainThreadOnly("get_internetReachability");
+                return reachability;
+            }
+        }
         public static int targetFrameRate { get; set; }
 
         internal static void Reset(string dataDir, string package, bool online)
@@ -84,7 +92,7 @@ namespace UnityEngine
         }
 
         internal static void SetNetwork(bool on) =>
-            internetReachability = on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+            reachability = on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 
         public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
         public static void OpenURL(string url) => Engine.Print("url", url);
@@ -117,11 +125,13 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0)
         {
+            Engine.MainThreadOnly("GetInt");
             lock (values) return values.TryGetValue(key ?? "", out var v) ? v : defaultValue;
         }
 
         public static void SetInt(string key, int value)
         {
+            Engine.MainThreadOnly("SetInt");
             lock (values)
             {
                 values[key] = value;
