@@ -12,7 +12,6 @@ using System.IO;
 using System.Collections;
 using System.Net.Sockets;
 using LitJson;
-using System.Threading;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using WebP;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections;
 using LitJson;
 using UnityEngine.UI;
-using System.Threading;
 using System;
 using UnityEngine.Networking;
 using WebP;

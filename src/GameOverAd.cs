@@ -3,7 +3,6 @@ using System.IO;
 using UnityEngine.UI;
 using System;
 using LitJson;
-using System.Threading;
 using System.Collections;
 using System.Collections.Generic;
 
