@@ -67,14 +67,14 @@ public class CrossPromotionNew : MonoBehaviour
         // used as the store package id.
         for (int i = 0; i < 8; i++)
         {
-            GameObject prefab = Instantiate(button) as GameObject;
+            GameObject prefab = Instantiate(button);
             prefab.transform.SetParent(content.transform);
             prefab.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
             prefab.gameObject.transform.GetChild(0).GetComponent<Image>().sprite = GameImages[i];
             prefab.gameObject.transform.GetChild(1).GetComponent<Text>().text = textfiles[i];
             // Declared inside the loop so each listener captures its own package rather than the
             // last one.
-            string package = GameImages[i].name.ToString();
+            string package = GameImages[i].name;
             prefab.GetComponent<Button>().onClick.AddListener(() => { OnClick(package); });
         }
     }
@@ -161,11 +161,11 @@ public class CrossPromotionNew : MonoBehaviour
         if (www != null && www.error == null && www.isDone && www.bytes.Length > 0)
         {
             s = ConvertToWebP(www.bytes);
-            GameObject prefab = Instantiate(button) as GameObject;
+            GameObject prefab = Instantiate(button);
             prefab.transform.SetParent(content.transform);
             prefab.transform.localScale = new Vector3(3.0f, 3.0f, 3.0f);
             prefab.gameObject.transform.GetChild(0).GetComponent<Image>().sprite = s;
-            prefab.gameObject.transform.GetChild(1).GetComponent<Text>().text = name.ToString();
+            prefab.gameObject.transform.GetChild(1).GetComponent<Text>().text = name;
             prefab.transform.parent = content.transform;
             // After being parented to content, the button ends at scale 1.
             prefab.transform.localScale = new Vector3(1f, 1f, 1);
@@ -227,7 +227,7 @@ public class CrossPromotionNew : MonoBehaviour
     {
         // Counts whole seconds since 1970 UTC, cast to int. A time 90 seconds after that point
         // gives "?t=90".
-        int SecondsFromC1970 = (int)(DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1))).TotalSeconds;
+        int SecondsFromC1970 = (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
         return "?t=" + SecondsFromC1970;
     }
 

@@ -556,7 +556,7 @@ public class GameManager : MonoBehaviour
         myBundle.Add("LEVEL_NUMBER", PlayerPrefs.GetInt("SelectedLevelNumber"));
         Analytics.CustomEvent("LEVEL_CLICK:", myBundle);
         int SelectedLevelNum = PlayerPrefs.GetInt("SelectedLevelNumber");
-        PlayerPrefs.SetInt("SelectedLevelNumber", (SelectedLevelNum + 1));
+        PlayerPrefs.SetInt("SelectedLevelNumber", SelectedLevelNum + 1);
         Application.LoadLevel(2);
     }
 

@@ -359,14 +359,14 @@ public class GameOverAd : MonoBehaviour
         {
             if (Option == 2)
             {
-                AdInt = UnityEngine.Random.Range(0, (entryCount));
+                AdInt = UnityEngine.Random.Range(0, entryCount);
             }
             else if (Option == 1)
             {
                 AdInt++;
             }
 
-            if (!CheckAppInstalledOrNO((AdInt), Option, packageNames, entryCount))
+            if (!CheckAppInstalledOrNO(AdInt, Option, packageNames, entryCount))
             {
                 GameURL = GetMarketURL(packageNames[AdInt]);
                 AddOnClickListener();
@@ -382,13 +382,13 @@ public class GameOverAd : MonoBehaviour
         {
             if (Option == 2)
             {
-                AdInt = UnityEngine.Random.Range(0, (downloadedImgCount));
+                AdInt = UnityEngine.Random.Range(0, downloadedImgCount);
             }
             else if (Option == 1)
             {
                 AdInt++;
             }
-            if (!CheckAppInstalledOrNO((AdInt), Option, imageDownloadedPackageNames, downloadedImgCount))
+            if (!CheckAppInstalledOrNO(AdInt, Option, imageDownloadedPackageNames, downloadedImgCount))
             {
                 GameURL = GetMarketURL(imageDownloadedPackageNames[AdInt]);
                 AddOnClickListener();

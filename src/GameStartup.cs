@@ -202,7 +202,7 @@ public class GameStartup : MonoBehaviour
     {
         // With DefaultAdsTimeOut at 15, the canvas is hidden 15 seconds after the request unless
         // an ad event came first.
-        yield return new WaitForSeconds((float)DefaultAdsTimeOut);
+        yield return new WaitForSeconds(DefaultAdsTimeOut);
         if (interstitial != null)
         {
             interstitial.Destroy();

@@ -229,7 +229,7 @@ public class LifeManagement : MonoBehaviour
     /// </summary>
     public void MoveBirdsPosition(int index)
     {
-        transform.positionTo(Vector2.Distance((Vector2)transform.position / 10, (Vector2)transform.position) / 30, transform.position)
+        transform.positionTo(Vector2.Distance(transform.position / 10, transform.position) / 30, transform.position)
               .setOnCompleteHandler((x) =>
               {
                   x.complete();

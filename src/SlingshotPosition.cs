@@ -29,7 +29,7 @@ public class SlingshotPosition : MonoBehaviour
 
         // Depth along the view axis, so the converted point keeps the object's current distance
         // from the camera.
-        float distCamera = (Vector3.Project(gameCamTransform.position - transform.position, gameCamTransform.forward)).magnitude;
+        float distCamera = Vector3.Project(gameCamTransform.position - transform.position, gameCamTransform.forward).magnitude;
 
         Vector3 vectPivot = new Vector3(0.0f, 0.0f, distCamera);
         // Screen for bottom, top, etc ...
