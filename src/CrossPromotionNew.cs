@@ -169,8 +169,7 @@ public class CrossPromotionNew : MonoBehaviour
             prefab.transform.parent = content.transform;
             // After being parented to content, the button ends at scale 1.
             prefab.transform.localScale = new Vector3(1f, 1f, 1);
-            var package1 = package;
-            prefab.GetComponent<Button>().onClick.AddListener(() => { OnClick(package1); });
+            prefab.GetComponent<Button>().onClick.AddListener(() => { OnClick(package); });
             if (i + 1 == length)
                 loading.SetActive(false);
             www.Dispose();

@@ -243,7 +243,6 @@ public class GameOverAd : MonoBehaviour
                 if (System.IO.Directory.GetFiles(imagesDirPath).Length < entryCount)
                 {
                     downloadedImgCount = tempList.Count;
-                    imageDownloadedPackageNames = new string[downloadedImgCount];
                     imageDownloadedPackageNames = tempList.ToArray();
                 }
             }
@@ -408,13 +407,11 @@ public class GameOverAd : MonoBehaviour
 
     public string GetImagePath(string imgName)
     {
-        string _iconsPath = null;
+        string filePath = imagesDirPath + imgName;
 
-        _iconsPath = imagesDirPath + imgName;
-
-        if (IsInsideImagesDir(_iconsPath) && File.Exists(_iconsPath))
+        if (IsInsideImagesDir(filePath) && File.Exists(filePath))
         {
-            return _iconsPath;
+            return filePath;
         }
 
         return null;

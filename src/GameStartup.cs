@@ -220,8 +220,7 @@ public class GameStartup : MonoBehaviour
 
         TimeOut();
 
-        string adUnitId = LaunchAdUnitId;
-        interstitial = new InterstitialAd(adUnitId);
+        interstitial = new InterstitialAd(LaunchAdUnitId);
         interstitial.OnAdLoaded += HandleOnAdLoaded;
         interstitial.OnAdFailedToLoad += HandleOnAdFailedToLoad;
         interstitial.OnAdOpening += HandleOnAdOpened;

@@ -130,13 +130,11 @@ public class IconPromoAd : MonoBehaviour
 
     public string GetImagePath(string imgName)
     {
-        string _iconsPath = null;
+        string filePath = iconsDirPath + imgName;
 
-        _iconsPath = iconsDirPath + imgName;
-
-        if (IsInsideIconsDir(_iconsPath) && System.IO.File.Exists(_iconsPath))
+        if (IsInsideIconsDir(filePath) && System.IO.File.Exists(filePath))
         {
-            return _iconsPath;
+            return filePath;
         }
 
         return null;
