@@ -30,7 +30,7 @@ public class CrossPromotionNew : MonoBehaviour
     /// <summary>
     /// Shared by all icon coroutines and holds the sprite decoded most recently.
     /// </summary>
-    private Sprite s;
+    private Sprite iconSprite;
 
     void OnEnable()
     {
@@ -160,11 +160,11 @@ public class CrossPromotionNew : MonoBehaviour
         }
         if (www != null && www.error == null && www.isDone && www.bytes.Length > 0)
         {
-            s = ConvertToWebP(www.bytes);
+            iconSprite = ConvertToWebP(www.bytes);
             GameObject prefab = Instantiate(button);
             prefab.transform.SetParent(content.transform);
             prefab.transform.localScale = new Vector3(3.0f, 3.0f, 3.0f);
-            prefab.gameObject.transform.GetChild(0).GetComponent<Image>().sprite = s;
+            prefab.gameObject.transform.GetChild(0).GetComponent<Image>().sprite = iconSprite;
             prefab.gameObject.transform.GetChild(1).GetComponent<Text>().text = name;
             prefab.transform.parent = content.transform;
             // After being parented to content, the button ends at scale 1.
@@ -226,8 +226,8 @@ public class CrossPromotionNew : MonoBehaviour
     {
         // Counts whole seconds since 1970 UTC, cast to int. A time 90 seconds after that point
         // gives "?t=90".
-        int SecondsFromC1970 = (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
-        return "?t=" + SecondsFromC1970;
+        int SinceEpoch = (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
+        return "?t=" + SinceEpoch;
     }
 
     /// <summary>
@@ -250,9 +250,9 @@ public class CrossPromotionNew : MonoBehaviour
     /// </summary>
     public bool IsAppInstalled(string bundleID)
     {
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
         AndroidJavaObject launchIntent = null;
         try
         {

@@ -100,7 +100,7 @@ public class CustomMoreGames : MonoBehaviour
         ResetLayoutSizes();
     }
 
-    #region Thread
+    #region Download JSON
 IEnumerator DownloadJSON()
     {
         if (File.Exists(filepath))
@@ -720,15 +720,15 @@ IEnumerator DownloadJSON()
 
     bool checkPackageAppIsPresent(string package)
     {
-        AndroidJavaClass class1 = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = class1.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject packageManager = jo.Call<AndroidJavaObject>("getPackageManager");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
         AndroidJavaObject apps = packageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
         int count = apps.Call<int>("size");
         for (int i = 0; i < count; i++)
         {
-            AndroidJavaObject object1 = apps.Call<AndroidJavaObject>("get", i);
-            string packageName = object1.Get<string>("packageName");
+            AndroidJavaObject appInfo = apps.Call<AndroidJavaObject>("get", i);
+            string packageName = appInfo.Get<string>("packageName");
             if (packageName.CompareTo(package) == 0)
             {
                 return true;

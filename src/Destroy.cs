@@ -92,15 +92,11 @@ public class Destroy : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The parameter gameObject hides the component's own property, so Destroy below removes the
-    /// hit bottle, not this object.
-    /// </summary>
-    IEnumerator DestroyAfter(float seconds, GameObject gameObject, GameObject ParticleEffect)
+    IEnumerator DestroyAfter(float seconds, GameObject bottle, GameObject fragments)
     {
         yield return new WaitForSeconds(seconds);
-        ParticleEffect.SetActive(false);
-        Destroy(gameObject);
+        fragments.SetActive(false);
+        Destroy(bottle);
 
         GameManager.instance.GameOver();
         Pig.instance.isBallKnockedBottle = false;

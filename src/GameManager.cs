@@ -397,7 +397,7 @@ public class GameManager : MonoBehaviour
             Debug.Log("GameOver2");
             // The loss is declared by the coroutine below, which counts real time, so it comes
             // although time scale is set to 0 at the end of this branch.
-            StartCoroutine(WaitForSeconds(5));
+            StartCoroutine(GameLostAfterDelay(5));
             GameOver_ScrollView.SetActive(false);
             // Each call builds a Java object by class name and calls a static method on its class;
             // this works only in an Android player.
@@ -436,7 +436,7 @@ public class GameManager : MonoBehaviour
     /// Declares the loss after the delay and clears FinalBallDestroyGameOverCheck so GameOver's
     /// failure branch is not taken again.
     /// </summary>
-    IEnumerator WaitForSeconds(float seconds)
+    IEnumerator GameLostAfterDelay(float seconds)
     {
         yield return new WaitForSecondsRealtime(seconds);
         CurrentGameState = GameState.Lost;

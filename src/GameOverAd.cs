@@ -29,7 +29,7 @@ public class GameOverAd : MonoBehaviour
 
     bool jsonDownloaded = false, usePreviousJson = false;
     Coroutine checkNetCoroutien;
-    List<string> tempList = new List<string>();
+    List<string> imageDownloadedPackageList = new List<string>();
 
 
     string imagesDirPath;
@@ -189,16 +189,16 @@ public class GameOverAd : MonoBehaviour
             }
             else if (!File.Exists(imagePath))
             {
-                tempList.Add(packageNames[i]);
+                imageDownloadedPackageList.Add(packageNames[i]);
                 WWW www = new WWW(GetImageURL(packageNames[i]));
 
                 while (!www.isDone)
                 {
                     if (!InternetStatus())
                     {
-                        if (tempList.Contains(packageNames[i]))
+                        if (imageDownloadedPackageList.Contains(packageNames[i]))
                         {
-                            tempList.Remove(packageNames[i]);
+                            imageDownloadedPackageList.Remove(packageNames[i]);
                         }
                         www.Dispose();
                         www = null;
@@ -225,9 +225,9 @@ public class GameOverAd : MonoBehaviour
                     {
                         if (www.error != null)
                         {
-                            if (tempList.Contains(packageNames[i]))
+                            if (imageDownloadedPackageList.Contains(packageNames[i]))
                             {
-                                tempList.Remove(packageNames[i]);
+                                imageDownloadedPackageList.Remove(packageNames[i]);
                             }
                         }
                     }
@@ -235,15 +235,15 @@ public class GameOverAd : MonoBehaviour
             }
             else
             {
-                tempList.Add(packageNames[i]);
+                imageDownloadedPackageList.Add(packageNames[i]);
             }
 
             if (i == entryCount - 1)
             {
                 if (System.IO.Directory.GetFiles(imagesDirPath).Length < entryCount)
                 {
-                    downloadedImgCount = tempList.Count;
-                    imageDownloadedPackageNames = tempList.ToArray();
+                    downloadedImgCount = imageDownloadedPackageList.Count;
+                    imageDownloadedPackageNames = imageDownloadedPackageList.ToArray();
                 }
             }
         }
@@ -369,7 +369,7 @@ public class GameOverAd : MonoBehaviour
             {
                 GameURL = GetMarketURL(packageNames[AdInt]);
                 AddOnClickListener();
-                StartWebPExampleTest(GetImagePath(packageNames[AdInt]), img);
+                ShowWebPImage(GetImagePath(packageNames[AdInt]), img);
             }
         }
 
@@ -391,7 +391,7 @@ public class GameOverAd : MonoBehaviour
             {
                 GameURL = GetMarketURL(imageDownloadedPackageNames[AdInt]);
                 AddOnClickListener();
-                StartWebPExampleTest(GetImagePath(imageDownloadedPackageNames[AdInt]), img);
+                ShowWebPImage(GetImagePath(imageDownloadedPackageNames[AdInt]), img);
             }
         }
     }
@@ -431,23 +431,23 @@ public class GameOverAd : MonoBehaviour
 
     private string GetImageURL(string pckgName)
     {
-        string _imgURl = null;
+        string imgURL = null;
 
         if (screenOrientation == 1)
         {
-            _imgURl = IconPromoAd.domainName + "games/android/crosspromotion/gameoverad/portrait-images/" + pckgName + ".webp";
+            imgURL = IconPromoAd.domainName + "games/android/crosspromotion/gameoverad/portrait-images/" + pckgName + ".webp";
         }
         else if (screenOrientation == 2)
         {
-            _imgURl = IconPromoAd.domainName + "games/android/crosspromotion/gameoverad/landscape-images/" + pckgName + ".webp";
+            imgURL = IconPromoAd.domainName + "games/android/crosspromotion/gameoverad/landscape-images/" + pckgName + ".webp";
         }
 
 
 
-        return _imgURl;
+        return imgURL;
     }
 
-    void StartWebPExampleTest(string ImagefilePath, Image img)
+    void ShowWebPImage(string ImagefilePath, Image img)
     {
         if (ImagefilePath != null)
         {

@@ -18,8 +18,8 @@ public class ScreenFit : MonoBehaviour
         Sprite sprite = spriteRenderer.sprite;           
         // Sprite size in world units at scale 1; z becomes 0 because Vector3 gets only two
         // arguments.
-        float spriteWithScale=sprite.textureRect.width / sprite.pixelsPerUnit;
+        float spriteWidthScale=sprite.textureRect.width / sprite.pixelsPerUnit;
         float spriteHeightScale = sprite.textureRect.height / sprite.pixelsPerUnit;
-        spriteRenderer.transform.localScale = new Vector3(scaleValue / spriteWithScale, cameraHeight / spriteHeightScale);
+        spriteRenderer.transform.localScale = new Vector3(scaleValue / spriteWidthScale, cameraHeight / spriteHeightScale);
     }
 }
